@@ -2,7 +2,7 @@ using Grad.InGame.Elements;
 using Grad.Util;
 using Grad.Util.Enums;
 using Grad.Util.Helpers;
-using Grad.Util.Helpers.Static;
+using static Grad.Util.Helpers.Static;
 using TMPro;
 using UnityEngine;
 using Vector2Int = UnityEngine.Vector2Int;
@@ -106,7 +106,7 @@ namespace Grad.InGame
 
         private void OnMouseDown()
         {
-            if (ManagerBase<GameManager>.Instance.CurrentGameState == GameState.PlayerPhase)
+            if (ManagerBase<GameManager>.Instance.CurrentGameState == GameManager.GameState.PlayerTurn)
             {
                 if(Content is EnemyCharacter)
                     ManagerBase<UIManager>.Instance.EnemyCardShow(Content as EnemyCharacter);

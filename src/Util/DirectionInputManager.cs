@@ -1,6 +1,6 @@
 using Grad.Util.Enums;
 using Grad.Util.Helpers;
-using Grad.Util.Helpers.Static;
+using static Grad.Util.Helpers.Static;
 using UnityEngine;
 using System.Threading.Tasks;
 using System.Collections.Generic;

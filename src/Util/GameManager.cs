@@ -2,7 +2,7 @@ using Cinemachine;
 using Grad.InGame.Elements;
 using Grad.Util.Enums;
 using Grad.Util.Helpers;
-using Grad.Util.Helpers.Static;
+using static Grad.Util.Helpers.Static;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;

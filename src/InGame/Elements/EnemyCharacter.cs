@@ -115,9 +115,9 @@ namespace Grad.InGame.Elements
             // get the shortest path to player
             MapTile[] shortestPath = null;
 
-            // The radial dispersed blueprint keeps its positions in direction groups, so they are
+            // The direction blueprint keeps its positions in four direction groups, so they are
             // flattened first.
-            IEnumerable<Vector2Int> allBlueprintPositions = _attackCard.Blueprint.BlueprintType == BlueprintType.RadialDispersed
+            IEnumerable<Vector2Int> allBlueprintPositions = _attackCard.Blueprint.BlueprintType == BlueprintType.Direction
                 ? _attackCard.Blueprint.GetDirectionMapPositionGroups().SelectMany(el => el)
                 : _attackCard.Blueprint.Positions;
 

@@ -1,5 +1,4 @@
 using Grad.InGame.Elements;
-using Grad.InGame.ScriptableObjectHelpers;
 using Grad.Util;
 
 using System.Linq;

@@ -36,7 +36,7 @@ namespace Grad.Models.ScriptableObjects
         /// Indexed by BlueprintDirection: identity, then 90, 180 and 270 degree counter-clockwise
         /// turns of each offset.
         /// </summary>
-        private readonly Func<Vector2Int, Vector2Int>[] _directionPositionCalculates = new[]
+        private readonly Func<Vector2Int, Vector2Int>[] _directionPositionCalculates = new Func<Vector2Int, Vector2Int>[]
         {
             (Vector2Int position) => new Vector2Int(position.x, position.y),
             (Vector2Int position) => new Vector2Int(-position.y, position.x),
