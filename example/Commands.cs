@@ -6,10 +6,12 @@ using System.Text;
 using Grad.InGame;
 using Grad.InGame.Elements;
 using Grad.InGame.Menu;
+using Grad.InGame.Other;
 using Grad.InGame.UI;
 using Grad.Util;
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using static Grad.Util.Helpers.Static;
 
 namespace Example
@@ -123,13 +125,21 @@ namespace Example
             foreach (CharacterBase c in characters.Where(c => c.CurrentMapTile != null && !(c is MenuCharacter)))
             {
                 string who = c is EnemyCharacter e ? "enemy " + e.EnemyName : "player";
-                text.AppendLine($"{who} at {c.CurrentMapTile.MapPosition}: health {c.CurrentHealth}/{c.MaxHealth}");
+                string bar = c is EnemyCharacter ? ", bar " + new string('#', c.GetComponentsInChildren<EnemyHealthPoint>().Length) : "";
+                text.AppendLine($"{who} at {c.CurrentMapTile.MapPosition}: health {c.CurrentHealth}/{c.MaxHealth}{bar}");
             }
+            foreach (PlayerHealthBar bar in UnityEngine.Object.FindObjectsOfType<PlayerHealthBar>())
+                text.AppendLine("health bar: " + string.Concat(bar.GetComponentsInChildren<PlayerHealthPoint>()
+                    .Select(p => p.GetComponent<Image>().sprite == (Sprite)p.Get("_healthEmptySprite") ? '-' : '#')));
+            GameManager game = UnityEngine.Object.FindObjectOfType<GameManager>();
+            if (game != null)
+                text.AppendLine("turn: " + (UnityEngine.Object.FindObjectOfType<PlayerCharacter>() == null ? "-" : game.CurrentGameState.ToString()));
             foreach (CardPlayerUI card in UnityEngine.Object.FindObjectsOfType<CardPlayerUI>())
             {
                 var visual = card.GetComponentInChildren<CardVisualUI>();
                 bool dark = ((RectTransform)visual.Get("_darkOverlay")).gameObject.activeSelf;
-                text.AppendLine($"{card.name}: {visual.Card?.Name ?? "-"} ({(dark ? "dark" : "active")})");
+                bool hidden = visual.RectTransformComponent.anchoredPosition.y < -225 || ((CanvasGroup)card.Get("_canvasGroupComponent")).alpha == 0;
+                text.AppendLine($"{card.name}: " + (visual.Card == null ? "-" : $"{visual.Card.Name} ({(hidden ? "hidden" : dark ? "dark" : "active")})"));
             }
             foreach (CardMenuUI card in UnityEngine.Object.FindObjectsOfType<CardMenuUI>().OrderBy(c => c.transform.GetSiblingIndex()))
             {

@@ -44,13 +44,7 @@ namespace Example
                 .Set("_perRoundIncrementFraction", 0.5f).Set("_playerCharacterPrefab", Assets.Player)
                 .Set("_enemyCharacterPrefabs", Assets.Enemies).Set("_debugGameStateText", debugText);
 
-            var directions = Build.Go("DirectionInputManager").AddComponent<DirectionInputManager>();
-            var colliders = Build.Go("Direction colliders", directions.transform);
-            Build.Box(Build.Go("Right", colliders.transform, new Vector3(2.4f, 0, 0), "DirectionInput"), new Vector3(3.6f, 0.5f, 1.2f));
-            Build.Box(Build.Go("Up", colliders.transform, new Vector3(0, 0, 2.4f), "DirectionInput"), new Vector3(1.2f, 0.5f, 3.6f));
-            Build.Box(Build.Go("Left", colliders.transform, new Vector3(-2.4f, 0, 0), "DirectionInput"), new Vector3(3.6f, 0.5f, 1.2f));
-            Build.Box(Build.Go("Down", colliders.transform, new Vector3(0, 0, -2.4f), "DirectionInput"), new Vector3(1.2f, 0.5f, 3.6f));
-            directions.Set("_collidersRoot", colliders);
+            DirectionInput();
 
             var healthBar = Build.Ui<PlayerHealthBar>("Health bar", canvas.transform, new Vector2(-760, 480), new Vector2(300, 60));
             for (int i = 0; i < Assets.Player.MaxHealth; i++)
@@ -68,6 +62,18 @@ namespace Example
             BuildCoinsAndInfo(canvas);
         }
 
+        /// <summary>The direction input: a colliders root with Right, Up, Left, Down (that order) on layer DirectionInput.</summary>
+        public static DirectionInputManager DirectionInput()
+        {
+            var directions = Build.Go("DirectionInputManager").AddComponent<DirectionInputManager>();
+            var colliders = Build.Go("Direction colliders", directions.transform);
+            Build.Box(Build.Go("Right", colliders.transform, new Vector3(2.4f, 0, 0), "DirectionInput"), new Vector3(3.6f, 0.5f, 1.2f));
+            Build.Box(Build.Go("Up", colliders.transform, new Vector3(0, 0, 2.4f), "DirectionInput"), new Vector3(1.2f, 0.5f, 3.6f));
+            Build.Box(Build.Go("Left", colliders.transform, new Vector3(-2.4f, 0, 0), "DirectionInput"), new Vector3(3.6f, 0.5f, 1.2f));
+            Build.Box(Build.Go("Down", colliders.transform, new Vector3(0, 0, -2.4f), "DirectionInput"), new Vector3(1.2f, 0.5f, 3.6f));
+            return directions.Set("_collidersRoot", colliders);
+        }
+
         private static void BuildHand(Canvas canvas)
         {
             var container = Build.Ui("Cards", canvas.transform, new Vector2(0, -390), new Vector2(1000, 300));
@@ -82,6 +88,7 @@ namespace Example
                 sound.clip = new AudioClip { name = "Card_show" };
                 var dragPoint = Build.Ui("Drag point", slot, new Vector2(0, -250), new Vector2(10, 10));
                 var visual = Build.CardVisual(slot, Vector2.zero);
+                visual.SetDarkOverlayActive(false);
                 slot.gameObject.AddComponent<CardPlayerUI>().Set("_dragPoint", dragPoint).Set("_cardVisualUI", visual)
                     .Set("_cardShowAudioSource", sound).Set("_canvasComponent", slotCanvas).Set("_canvasGroupComponent", group);
             }

@@ -9,13 +9,13 @@ using UnityEngine;
 
 namespace Tests
 {
-    /// <summary>Loads the example's scenes afresh for each test, with empty saved data.</summary>
+    /// <summary>Loads the example's scenes afresh for each test, with empty saved data (plus what `saved` writes).</summary>
     public static class Scene
     {
         public const int Board = 9;
         private static bool _setUp;
 
-        public static void Load(int buildIndex, Action<MapManager> extra = null)
+        public static void Load(int buildIndex, Action<MapManager> extra = null, Action saved = null)
         {
             EngineHost.Reset();
             TaskUtil.Cancel();
@@ -25,6 +25,7 @@ namespace Tests
                 _setUp = true;
             }
             PlayerPrefs.DeleteAll();
+            saved?.Invoke();
             EngineHost.Output = null;
             EngineHost.Log.Clear();
             // A bare board: the map and a player on (2, 2), for the map rules.

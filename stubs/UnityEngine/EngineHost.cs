@@ -116,15 +116,15 @@ namespace UnityEngine
             Time.frameCount++;
 
             Guard(EngineHooks.InputBeginFrame);
-            Guard(EngineHooks.PhysicsContacts);
-            Guard(EngineHooks.PointerEvents);
-
+            // As in the engine, Start comes before the frame's physics and input events.
             GameObject[] objects = Objects.ToArray();
             ForBehaviours(objects, mb => !mb._started, mb =>
             {
                 mb._started = true;
                 Call(mb, "Start");
             });
+            Guard(EngineHooks.PhysicsContacts);
+            Guard(EngineHooks.PointerEvents);
             ForBehaviours(objects, mb => mb._started, mb => Call(mb, "Update"));
 
             int posted = Context.Queue.Count;
