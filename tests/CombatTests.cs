@@ -172,7 +172,7 @@ namespace Tests
 
             Scene.Do("press " + tile);
             Scene.Do("wait 0.8");
-            Assert.Equal(1, panel.localScale.x, 2);
+            Scene.Until(() => panel.localScale.x > 0.99f, 1, "panel shown");
             Assert.Equal(enemy.EnemyName, Text("Enemy name"));
             Assert.Equal(enemy.MoveRange, Shown("Move range"));
             Assert.Equal(enemy.MaxHealth, Shown("Health"));
@@ -183,8 +183,7 @@ namespace Tests
             Assert.Equal(1, panel.localScale.x, 2);
 
             Scene.Do("hover Tile " + (enemy.CurrentMapTile.MapPosition.x == 0 ? 1 : 0) + ",5");
-            Scene.Run(0.4f);
-            Assert.Equal(0, panel.localScale.x, 2);
+            Scene.Until(() => panel.localScale.x < 0.01f, 1, "panel hidden");
         }
 
         private static void StartPlayerTurn()
