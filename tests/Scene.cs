@@ -28,7 +28,7 @@ namespace Tests
             saved?.Invoke();
             EngineHost.Output = null;
             EngineHost.Log.Clear();
-            // A bare board: the map and a player on (2, 2), for the map rules.
+            // A bare board: the map, a camera and the player manager; `extra` adds what a test needs.
             EngineHost.RegisterScene(Board, () =>
             {
                 MapManager map = Build.Map(6, 6);

@@ -43,7 +43,6 @@ namespace UnityEngine.UI
         }
 
         // What the inspector does: set the value without raising onValueChanged.
-        public void SetIsOnWithoutNotify(bool value) => _isOn = value;
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {

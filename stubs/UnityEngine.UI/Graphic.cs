@@ -12,8 +12,6 @@ namespace UnityEngine.UI
         public readonly List<Vector2> Uvs = new List<Vector2>();
         public readonly List<int> Indices = new List<int>();
 
-        public int currentVertCount => Positions.Count;
-        public int currentIndexCount => Indices.Count;
 
         public void Clear()
         {

@@ -231,7 +231,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled => _enabled && _gameObject != null && _gameObject.activeInHierarchy;
 
         internal void SetEnabledSilently(bool value) => _enabled = value;
     }

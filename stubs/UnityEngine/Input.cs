@@ -16,15 +16,8 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; private set; } = 1920;
-        public static int height { get; private set; } = 1080;
-
-        // Host-only: the size of the pretend screen in pixels.
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            Screen.width = width;
-            Screen.height = height;
-        }
+        public static int width { get; } = 1920;
+        public static int height { get; } = 1080;
     }
 
     public static class Input
@@ -35,7 +28,6 @@ namespace UnityEngine
 
         public static Vector3 mousePosition => _mousePosition;
 
-        public static bool GetMouseButton(int button) => button == 0 && _held;
         public static bool GetMouseButtonDown(int button) => button == 0 && _down;
         public static bool GetMouseButtonUp(int button) => button == 0 && _up;
         public static bool GetKeyDown(KeyCode key) => _keysDown.Contains(key) || (key == KeyCode.Mouse0 && _down);

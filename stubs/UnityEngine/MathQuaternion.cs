@@ -136,7 +136,6 @@ namespace UnityEngine
             return angle == 0f ? to : SlerpUnclamped(from, to, MathF.Min(1f, maxDegreesDelta / angle));
         }
 
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
 
         public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
         {

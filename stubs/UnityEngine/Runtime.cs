@@ -47,7 +47,6 @@ namespace UnityEngine
         sealed class Data
         {
             public Dictionary<string, int> Ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, string> Strings { get; set; } = new Dictionary<string, string>();
         }
 
         static Data _data;
@@ -74,28 +73,15 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue = 0) => Current.Ints.TryGetValue(key, out int v) ? v : defaultValue;
 
-        public static string GetString(string key, string defaultValue = "") => Current.Strings.TryGetValue(key, out string v) ? v : defaultValue;
-
-        public static bool HasKey(string key) => Current.Ints.ContainsKey(key) || Current.Strings.ContainsKey(key);
-
         public static void SetInt(string key, int value)
         {
-            Current.Strings.Remove(key);
             Current.Ints[key] = value;
-            Save();
-        }
-
-        public static void SetString(string key, string value)
-        {
-            Current.Ints.Remove(key);
-            Current.Strings[key] = value;
             Save();
         }
 
         public static void DeleteAll()
         {
             Current.Ints.Clear();
-            Current.Strings.Clear();
             Save();
         }
 

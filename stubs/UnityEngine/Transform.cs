@@ -15,7 +15,6 @@ namespace UnityEngine
         public Vector3 localPosition { get => _localPosition; set => _localPosition = value; }
         public Quaternion localRotation { get => _localRotation; set => _localRotation = value; }
         public Vector3 localScale { get => _localScale; set => _localScale = value; }
-        public Vector3 localEulerAngles { get => _localRotation.eulerAngles; set => _localRotation = Quaternion.Euler(value); }
 
         public Vector3 position
         {
@@ -150,7 +149,6 @@ namespace UnityEngine
         }
 
         public Vector2 sizeDelta { get => _sizeDelta; set => _sizeDelta = value; }
-        public Vector2 pivot { get => _pivot; set => _pivot = value; }
 
         public Rect rect => new Rect(-_sizeDelta.x * _pivot.x, -_sizeDelta.y * _pivot.y, _sizeDelta.x, _sizeDelta.y);
 
