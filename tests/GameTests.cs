@@ -163,16 +163,13 @@ namespace Tests
         {
             PlayerCharacter player = PlayerTurn(1);
             Scene.Do("key G");
-            Assert.True(player.ModelRoot.transform.localScale.x > 1.01f);
+            Scene.Until(() => player.ModelRoot.transform.localScale.x > 1.01f, 1, "the hurt bump");
             Assert.Equal(player.MaxHealth, player.CurrentHealth);
-            Scene.Do("key J");
-            Assert.Contains("health bar: ##-", Screen());
-            Scene.Do("key K");
-            Assert.Contains("health bar: ###", Screen());
-            Scene.Do("key L");
-            Assert.Contains("health bar: ---", Screen());
-            Scene.Do("key M");
-            Assert.Contains("health bar: ###", Screen());
+            foreach (var (key, bar) in new[] { ("J", "##-"), ("K", "###"), ("L", "---"), ("M", "###") })
+            {
+                Scene.Do("key " + key);
+                Scene.Until(() => Screen().Contains("health bar: " + bar), 1, "health bar " + bar + " after " + key);
+            }
             Scene.Do("key R");
             Scene.Until(() => Object.FindObjectOfType<PlayerCharacter>() == null && Scene.Printed("[sound] Soundtrack_Menu"), 2, "the menu");
         }

@@ -115,6 +115,7 @@ namespace Tests
 
             Assert.Equal(new[] { new Vector3(-80, -40), new Vector3(-40, 40), new Vector3(80, 40), new Vector3(40, -40) },
                 image.BuiltMesh.Positions);
+            Assert.Equal(new[] { 0, 1, 2, 2, 3, 0 }, image.BuiltMesh.Indices);
         }
     }
 }

@@ -21,7 +21,7 @@ namespace Tests
             TaskUtil.Cancel();
             if (!_setUp)
             {
-                Host.Setup(Path.Combine(Path.GetTempPath(), "grad-tests-" + Environment.ProcessId));
+                Host.Setup(Path.Combine(Path.GetTempPath(), "grad-tests"));
                 _setUp = true;
             }
             PlayerPrefs.DeleteAll();

@@ -134,16 +134,11 @@ public class LTDescr
     // A callback that throws is logged and the tween goes on; a failed read or write of the target stops it.
     bool Call(Action action, bool stopOnError = false)
     {
-        try
+        if (action == null || EngineHost.Guard(action))
         {
-            action?.Invoke();
             return true;
         }
-        catch (Exception e)
-        {
-            Debug.LogException(e);
-            Done |= stopOnError;
-            return false;
-        }
+        Done |= stopOnError;
+        return false;
     }
 }

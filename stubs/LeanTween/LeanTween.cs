@@ -49,7 +49,7 @@ public static class LeanTween
         return tween;
     }
 
-    // Called once a frame by the engine loop (EngineHooks.OnTweensUpdate).
+    // Called once a frame by the engine loop (EngineHost.Frame).
     internal static void Step(float deltaTime)
     {
         foreach (var tween in Tweens.ToArray())

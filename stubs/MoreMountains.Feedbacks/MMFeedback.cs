@@ -22,11 +22,6 @@ namespace MoreMountains.Feedbacks
         internal virtual void Animate(float t)
         {
         }
-
-        internal static float Evaluate(AnimationCurve curve, float t, float fallback)
-        {
-            return curve != null ? curve.Evaluate(t) : fallback;
-        }
     }
 
     public class MMFeedbackEvents : MMFeedback
@@ -39,14 +34,13 @@ namespace MoreMountains.Feedbacks
         }
     }
 
-    // Moves the target's world position to DestinationPosition (added to the start when
-    // RelativePosition), following Curve (0 = start, 1 = destination; linear when null).
+    // Moves the target's world position linearly to DestinationPosition (added to the start when
+    // RelativePosition).
     public class MMFeedbackPosition : MMFeedback
     {
         public GameObject AnimatePositionTarget;
         public Vector3 DestinationPosition;
         public bool RelativePosition = true;
-        public AnimationCurve Curve;
 
         Transform _target;
         Vector3 _start;
@@ -66,49 +60,23 @@ namespace MoreMountains.Feedbacks
 
         internal override void Animate(float t)
         {
-            float f = Evaluate(Curve, t, t);
             if (_target != null)
             {
-                _target.position = t >= 1f && f == 1f ? _end : _start + (_end - _start) * f;
+                _target.position = t >= 1f ? _end : _start + (_end - _start) * t;
             }
         }
     }
 
-    // Turns the target by RotationOffset (local euler degrees) scaled by Curve, and back to its
-    // start rotation at the end (Curve null: a sine bump 0 -> 1 -> 0).
+    // Only its target is set (by src); no prefab here uses it, so it does nothing.
     public class MMFeedbackRotation : MMFeedback
     {
         public Transform AnimateRotationTarget;
-        public Vector3 RotationOffset;
-        public AnimationCurve Curve;
-
-        Transform _target;
-        Quaternion _start;
-
-        internal override void Play()
-        {
-            _target = AnimateRotationTarget != null ? AnimateRotationTarget : Owner != null ? Owner.transform : null;
-            if (_target != null)
-            {
-                _start = _target.localRotation;
-            }
-        }
-
-        internal override void Animate(float t)
-        {
-            if (_target != null)
-            {
-                _target.localRotation = t >= 1f ? _start : _start * Quaternion.Euler(RotationOffset * Evaluate(Curve, t, Mathf.Sin(Mathf.PI * t)));
-            }
-        }
     }
 
-    // Multiplies the target's start scale by ScaleCurve, and restores it at the end
-    // (ScaleCurve null: a bump 1 -> 1.2 -> 1).
+    // Multiplies the target's start scale by a bump 1 -> 1.2 -> 1, and restores it at the end.
     public class MMFeedbackScale : MMFeedback
     {
         public Transform AnimateScaleTarget;
-        public AnimationCurve ScaleCurve;
 
         Transform _target;
         Vector3 _start;
@@ -126,7 +94,7 @@ namespace MoreMountains.Feedbacks
         {
             if (_target != null)
             {
-                _target.localScale = t >= 1f ? _start : _start * Evaluate(ScaleCurve, t, 1f + 0.2f * Mathf.Sin(Mathf.PI * t));
+                _target.localScale = t >= 1f ? _start : _start * (1f + 0.2f * Mathf.Sin(Mathf.PI * t));
             }
         }
     }

@@ -61,7 +61,7 @@ namespace MoreMountains.Feedbacks
             {
                 if (run.Started && !run.Done && run.Feedback != null)
                 {
-                    Call(() => run.Feedback.Animate(1f));
+                    EngineHost.Guard(() => run.Feedback.Animate(1f));
                 }
             }
             _runs = Feedbacks.Where(feedback => feedback != null).Select(feedback => new Run { Feedback = feedback }).ToArray();
@@ -98,12 +98,12 @@ namespace MoreMountains.Feedbacks
                         continue;
                     }
                     run.Started = true;
-                    Call(feedback.Play);
+                    EngineHost.Guard(feedback.Play);
                 }
                 float t = feedback.Duration > 0f ? Mathf.Clamp01((elapsed - feedback.InitialDelay) / feedback.Duration) : 1f;
                 run.Done = t >= 1f;
                 allDone &= run.Done;
-                Call(() => feedback.Animate(t));
+                EngineHost.Guard(() => feedback.Animate(t));
                 if (runs != _runs)
                 {
                     return; // a callback restarted the sequence
@@ -112,19 +112,7 @@ namespace MoreMountains.Feedbacks
             if (allDone && Time.frameCount != _startFrame)
             {
                 _playing = false;
-                Call(Events.OnComplete.Invoke);
-            }
-        }
-
-        static void Call(Action action)
-        {
-            try
-            {
-                action();
-            }
-            catch (Exception e)
-            {
-                Debug.LogException(e);
+                EngineHost.Guard(Events.OnComplete.Invoke);
             }
         }
     }

@@ -3,10 +3,6 @@ namespace UnityEngine.EventSystems
 {
     public class PointerEventData
     {
-        public enum InputButton { Left, Right, Middle }
-
-        public Vector2 position { get; set; }
-        public InputButton button { get; set; }
     }
 
     public interface IEventSystemHandler { }

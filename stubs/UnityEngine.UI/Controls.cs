@@ -11,13 +11,8 @@ namespace UnityEngine.UI
         }
 
         [field: SerializeField] public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
-        [field: SerializeField] public bool interactable { get; set; } = true;
 
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData.button == PointerEventData.InputButton.Left && interactable && CanvasGroup.Allows(transform, false))
-                onClick.Invoke();
-        }
+        public virtual void OnPointerClick(PointerEventData eventData) => onClick.Invoke();
     }
 
     public class Toggle : UIBehaviour, IPointerClickHandler
@@ -42,13 +37,7 @@ namespace UnityEngine.UI
             }
         }
 
-        // What the inspector does: set the value without raising onValueChanged.
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData.button == PointerEventData.InputButton.Left && CanvasGroup.Allows(transform, false))
-                isOn = !isOn;
-        }
+        public virtual void OnPointerClick(PointerEventData eventData) => isOn = !isOn;
     }
 
     // Lays out at once the (enabled) HorizontalLayoutGroups of the root and below it, parents first.

@@ -1,5 +1,4 @@
 // Stand-in for Unity UI's Graphic, MaskableGraphic, Image and VertexHelper: meshes are built and kept for read-back, never drawn (plain engine stand-in, not Unity's code).
-using System;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
@@ -8,32 +7,18 @@ namespace UnityEngine.UI
     public class VertexHelper
     {
         public readonly List<Vector3> Positions = new List<Vector3>();
-        public readonly List<Color32> Colors = new List<Color32>();
-        public readonly List<Vector2> Uvs = new List<Vector2>();
         public readonly List<int> Indices = new List<int>();
-
 
         public void Clear()
         {
             Positions.Clear();
-            Colors.Clear();
-            Uvs.Clear();
             Indices.Clear();
         }
 
-        public void AddVert(Vector3 position, Color32 color, Vector2 uv0)
-        {
-            Positions.Add(position);
-            Colors.Add(color);
-            Uvs.Add(uv0);
-        }
+        // Only the positions and triangles are kept (colour and uv are not drawn).
+        public void AddVert(Vector3 position, Color32 color, Vector2 uv0) => Positions.Add(position);
 
-        public void AddTriangle(int idx0, int idx1, int idx2)
-        {
-            Indices.Add(idx0);
-            Indices.Add(idx1);
-            Indices.Add(idx2);
-        }
+        public void AddTriangle(int idx0, int idx1, int idx2) => Indices.AddRange(new[] { idx0, idx1, idx2 });
     }
 
     public class Graphic : UIBehaviour
@@ -56,9 +41,6 @@ namespace UnityEngine.UI
             }
         }
 
-        // Null for a graphic on a plain Transform (a 3D text): it is then never UI-hit.
-        public RectTransform rectTransform => transform as RectTransform;
-
         // Host/test read-back: the mesh of the last rebuild (null before the first).
         public VertexHelper BuiltMesh { get; private set; }
 
@@ -72,7 +54,8 @@ namespace UnityEngine.UI
 
         public virtual void SetAllDirty() => SetVerticesDirty();
 
-        public Rect GetPixelAdjustedRect() => rectTransform != null ? rectTransform.rect : default;
+        // Empty for a graphic on a plain Transform (a 3D text).
+        public Rect GetPixelAdjustedRect() => transform is RectTransform rt ? rt.rect : default;
 
         protected override void OnEnable()
         {
@@ -112,14 +95,7 @@ namespace UnityEngine.UI
                 if (!graphic._live || !graphic.enabled || !graphic.gameObject.activeInHierarchy)
                     continue;
                 var vh = new VertexHelper();
-                try
-                {
-                    graphic.OnPopulateMesh(vh);
-                }
-                catch (Exception e)
-                {
-                    EngineHost.LogException(e);
-                }
+                EngineHost.Guard(() => graphic.OnPopulateMesh(vh));
                 graphic.BuiltMesh = vh;
             }
         }

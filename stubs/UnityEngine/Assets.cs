@@ -1,13 +1,9 @@
-// Stand-in for the Unity engine's asset and media types: Sprite, Texture, Material, Renderer, AudioClip, AudioSource (plain engine stand-in, not Unity's code).
+// Stand-in for the Unity engine's asset and media types: Sprite, Material, Renderer, AudioClip, AudioSource (plain engine stand-in, not Unity's code).
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
-    public class Texture : Object
-    {
-    }
-
     public class Sprite : Object
     {
     }
@@ -75,8 +71,6 @@ namespace UnityEngine
             }
         }
 
-        public Material material => materials.FirstOrDefault();
-
         // A box around the object's position, as large as its world scale.
         public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
     }
@@ -96,7 +90,6 @@ namespace UnityEngine
         public float volume { get => _volume; set => _volume = value; }
         public float pitch { get => _pitch; set => _pitch = value; }
         public bool loop { get => _loop; set => _loop = value; }
-        public bool isPlaying { get; private set; }
 
         public void Play()
         {
@@ -104,10 +97,11 @@ namespace UnityEngine
             {
                 return;
             }
-            isPlaying = true;
             EngineHost.Print("[sound] " + (_clip != null ? _clip.name : name));
         }
 
-        public void Stop() => isPlaying = false;
+        public void Stop()
+        {
+        }
     }
 }

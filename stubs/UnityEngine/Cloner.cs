@@ -109,26 +109,23 @@ namespace UnityEngine
 
         static FieldInfo[] FieldsOf(Type type)
         {
-            lock (SerializedFields)
+            if (!SerializedFields.TryGetValue(type, out FieldInfo[] fields))
             {
-                if (!SerializedFields.TryGetValue(type, out FieldInfo[] fields))
+                var list = new List<FieldInfo>();
+                for (Type t = type; t != null && !IsEngineBase(t); t = t.BaseType)
                 {
-                    var list = new List<FieldInfo>();
-                    for (Type t = type; t != null && !IsEngineBase(t); t = t.BaseType)
+                    foreach (FieldInfo f in t.GetFields(Fields))
                     {
-                        foreach (FieldInfo f in t.GetFields(Fields))
+                        if (!f.IsInitOnly && !f.IsLiteral && !f.IsDefined(typeof(NonSerializedAttribute), false)
+                            && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && IsSerializable(f.FieldType))
                         {
-                            if (!f.IsInitOnly && !f.IsLiteral && !f.IsDefined(typeof(NonSerializedAttribute), false)
-                                && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && IsSerializable(f.FieldType))
-                            {
-                                list.Add(f);
-                            }
+                            list.Add(f);
                         }
                     }
-                    SerializedFields[type] = fields = list.ToArray();
                 }
-                return fields;
+                SerializedFields[type] = fields = list.ToArray();
             }
+            return fields;
         }
 
         static bool IsEngineBase(Type t) => t == typeof(object) || t == typeof(Object) || t == typeof(Component)

@@ -14,8 +14,6 @@ namespace UnityEngine
     {
         public static readonly List<string> Log = new List<string>();
         public static TextWriter Output = Console.Out;
-        // Also print the stack trace of script exceptions (to Output only).
-        public static bool TraceErrors;
 
         static readonly Dictionary<int, Action> Scenes = new Dictionary<int, Action>();
         static readonly List<(string path, Object asset)> Resources = new List<(string, Object)>();
@@ -29,7 +27,7 @@ namespace UnityEngine
 
         internal static string[] Layers = new string[0];
 
-        public static void Print(string line)
+        internal static void Print(string line)
         {
             lock (Log)
             {
@@ -42,26 +40,9 @@ namespace UnityEngine
 
         public static void RegisterScene(int buildIndex, Action build) => Scenes[buildIndex] = build;
 
-        // The same asset, or one of the same (non-empty) name under the same path, is replaced in place.
-        public static void RegisterResource(string path, Object asset)
-        {
-            path = path.Trim('/');
-            int i = Resources.FindIndex(r => r.path == path && (ReferenceEquals(r.asset, asset) || (asset.name != "" && r.asset.name == asset.name)));
-            if (i >= 0)
-            {
-                Resources[i] = (path, asset);
-            }
-            else
-            {
-                Resources.Add((path, asset));
-            }
-        }
+        public static void RegisterResource(string path, Object asset) => Resources.Add((path, asset));
 
-        internal static T[] LoadResources<T>(string path)
-        {
-            path = path.Trim('/');
-            return Resources.Where(r => r.path == path || r.path.StartsWith(path + "/")).Select(r => r.asset).OfType<T>().ToArray();
-        }
+        internal static T[] LoadResources<T>(string path) => Resources.Where(r => r.path == path).Select(r => r.asset).OfType<T>().ToArray();
 
         // While open, new GameObjects (and their components and children) are assets: never in the scene.
         public static IDisposable AssetScope()
@@ -107,15 +88,15 @@ namespace UnityEngine
             }
         });
 
-        public static void Frame() => Looped(() =>
+        internal static void Frame() => Looped(() =>
         {
             double now = Clock.Elapsed.TotalSeconds;
-            Time.deltaTime = (float)Math.Min(0.1, now - _lastFrame);
+            Time.deltaTime = (float)Math.Min(1f / 3, now - _lastFrame);
             _lastFrame = now;
             Time.time += Time.deltaTime;
             Time.frameCount++;
 
-            Guard(EngineHooks.InputBeginFrame);
+            Guard(Input.BeginFrame);
             // As in the engine, Start comes before the frame's physics and input events.
             GameObject[] objects = Objects.ToArray();
             ForBehaviours(objects, mb => !mb._started, mb =>
@@ -123,8 +104,8 @@ namespace UnityEngine
                 mb._started = true;
                 Call(mb, "Start");
             });
-            Guard(EngineHooks.PhysicsContacts);
-            Guard(EngineHooks.PointerEvents);
+            Guard(Physics.UpdateContacts);
+            Guard(PointerEvents.Update);
             ForBehaviours(objects, mb => mb._started, mb => Call(mb, "Update"));
 
             int posted = Context.Queue.Count;
@@ -132,11 +113,11 @@ namespace UnityEngine
             {
                 Guard(() => work.callback(work.state));
             }
-            Guard(EngineHooks.TweensUpdate);
+            Guard(() => LeanTween.Step(Time.deltaTime));
 
             ForBehaviours(Objects.ToArray(), mb => mb._started, mb => Call(mb, "LateUpdate"));
             RunTimers();
-            Guard(EngineHooks.GraphicsRebuild);
+            Guard(UI.Graphic.RebuildDirty);
 
             RunDestroys();
             if (_pendingScene is int scene)
@@ -193,8 +174,11 @@ namespace UnityEngine
             Time.frameCount = 0;
             _lastFrame = Clock.Elapsed.TotalSeconds;
             ClearStaleStatics();
-            EngineHooks.ResetInput();
-            EngineHooks.ResetTweens();
+            Input.Reset();
+            PointerEvents.Reset();
+            Physics.ResetContacts();
+            UI.Graphic.ResetDirty();
+            LeanTween.cancelAll();
         }
 
         // Static fields of the scripts still pointing at destroyed objects (cached singletons, cameras)
@@ -249,24 +233,20 @@ namespace UnityEngine
             }
         }
 
-        internal static void LogException(Exception e)
-        {
-            Print($"[error] {e.GetType().Name}: {e.Message}");
-            if (TraceErrors)
-            {
-                Output?.WriteLine(e.StackTrace);
-            }
-        }
+        internal static void LogException(Exception e) => Print($"[error] {e.GetType().Name}: {e.Message}");
 
-        static void Guard(Action action)
+        // Runs the action; an exception is logged and gives false.
+        internal static bool Guard(Action action)
         {
             try
             {
                 action();
+                return true;
             }
             catch (Exception e)
             {
                 LogException(e);
+                return false;
             }
         }
 
@@ -274,7 +254,6 @@ namespace UnityEngine
         static void Looped(Action body)
         {
             SynchronizationContext previous = SynchronizationContext.Current;
-            Context.LoopThread = Thread.CurrentThread;
             SynchronizationContext.SetSynchronizationContext(Context);
             try
             {
@@ -315,7 +294,6 @@ namespace UnityEngine
         sealed class LoopContext : SynchronizationContext
         {
             internal readonly ConcurrentQueue<(SendOrPostCallback callback, object state)> Queue = new ConcurrentQueue<(SendOrPostCallback, object)>();
-            internal Thread LoopThread;
             internal volatile bool Dead;
 
             public override void Post(SendOrPostCallback d, object state)
@@ -324,28 +302,6 @@ namespace UnityEngine
                 {
                     Queue.Enqueue((d, state));
                 }
-            }
-
-            public override void Send(SendOrPostCallback d, object state)
-            {
-                if (Thread.CurrentThread == LoopThread)
-                {
-                    d(state);
-                    return;
-                }
-                using var done = new ManualResetEventSlim();
-                Post(s =>
-                {
-                    try
-                    {
-                        d(s);
-                    }
-                    finally
-                    {
-                        done.Set();
-                    }
-                }, state);
-                done.Wait(Dead ? 0 : Timeout.Infinite);
             }
 
             public override SynchronizationContext CreateCopy() => this;

@@ -15,10 +15,6 @@ namespace UnityEngine
 
         public int layer { get; set; }
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, EngineHost.InAssetScope, false)
         {
         }
@@ -72,39 +68,12 @@ namespace UnityEngine
         {
             if (typeof(Transform).IsAssignableFrom(type))
             {
-                if (type == typeof(RectTransform) && !(_transform is RectTransform))
-                {
-                    ReplaceTransform(new RectTransform());
-                }
                 return _transform;
             }
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
             EngineHost.ComponentAdded(c);
             return c;
-        }
-
-        // A UI object: the RectTransform takes the Transform's place, pose, parent and children.
-        void ReplaceTransform(Transform t)
-        {
-            Transform old = _transform;
-            t._localPosition = old._localPosition;
-            t._localRotation = old._localRotation;
-            t._localScale = old._localScale;
-            t._parent = old._parent;
-            if (old._parent is not null)
-            {
-                old._parent._children[old._parent._children.IndexOf(old)] = t;
-            }
-            t._children.AddRange(old._children);
-            foreach (Transform child in t._children)
-            {
-                child._parent = t;
-            }
-            t._gameObject = this;
-            _components[_components.IndexOf(old)] = t;
-            _transform = t;
-            old._destroyed = true;
         }
 
         public T GetComponent<T>()
@@ -118,8 +87,6 @@ namespace UnityEngine
             }
             return default;
         }
-
-        public Component GetComponent(Type type) => _components.FirstOrDefault(type.IsInstanceOfType);
 
         public bool TryGetComponent<T>(out T component)
         {
@@ -206,7 +173,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => _gameObject.GetComponent(type);
         public bool TryGetComponent<T>(out T component) => _gameObject.TryGetComponent(out component);
         public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentInChildren<T>(includeInactive);
@@ -230,7 +196,6 @@ namespace UnityEngine
                 }
             }
         }
-
 
         internal void SetEnabledSilently(bool value) => _enabled = value;
     }

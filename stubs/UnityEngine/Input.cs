@@ -6,12 +6,7 @@ namespace UnityEngine
     public enum KeyCode
     {
         None = 0,
-        Return = 13,
-        Escape = 27,
-        Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
         A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Mouse0 = 323,
     }
 
     public static class Screen
@@ -30,7 +25,7 @@ namespace UnityEngine
 
         public static bool GetMouseButtonDown(int button) => button == 0 && _down;
         public static bool GetMouseButtonUp(int button) => button == 0 && _up;
-        public static bool GetKeyDown(KeyCode key) => _keysDown.Contains(key) || (key == KeyCode.Mouse0 && _down);
+        public static bool GetKeyDown(KeyCode key) => _keysDown.Contains(key);
 
         // Applies the queued host input: moves and keys in order, stopping after one button change
         // (or before a key already pressed this frame), so each down/up is seen in a frame of its own.

@@ -220,21 +220,18 @@ namespace UnityEngine
         // Found by name at any access level, walking up the class chain; cached per type.
         static MethodInfo FindMessage(Type type, string name, bool withArg)
         {
-            lock (Messages)
+            if (!Messages.TryGetValue((type, name, withArg), out MethodInfo found))
             {
-                if (!Messages.TryGetValue((type, name, withArg), out MethodInfo found))
+                for (Type t = type; found == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 {
-                    for (Type t = type; found == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-                    {
-                        found = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                            .Where(x => x.Name == name && x.GetParameters().Length <= 1)
-                            .OrderBy(x => x.GetParameters().Length == (withArg ? 1 : 0) ? 0 : 1)
-                            .FirstOrDefault();
-                    }
-                    Messages[(type, name, withArg)] = found;
+                    found = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                        .Where(x => x.Name == name && x.GetParameters().Length <= 1)
+                        .OrderBy(x => x.GetParameters().Length == (withArg ? 1 : 0) ? 0 : 1)
+                        .FirstOrDefault();
                 }
-                return found;
+                Messages[(type, name, withArg)] = found;
             }
+            return found;
         }
     }
 }

@@ -8,7 +8,6 @@ namespace UnityEngine
         public const float PI = MathF.PI;
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
-        public const float Epsilon = float.Epsilon;
 
         public static float Abs(float f) => MathF.Abs(f);
         public static int Abs(int i) => Math.Abs(i);
@@ -20,15 +19,9 @@ namespace UnityEngine
         public static float Max(float a, float b) => a > b ? a : b;
         public static int Max(int a, int b) => a > b ? a : b;
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
-        public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
         public static float Clamp01(float value) => Clamp(value, 0f, 1f);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static int FloorToInt(float f) => (int)MathF.Floor(f);
-        public static float Sign(float f) => f >= 0f ? 1f : -1f;
-
-
-        public static float MoveTowards(float current, float target, float maxDelta) =>
-            MathF.Abs(target - current) <= maxDelta ? target : current + MathF.Sign(target - current) * maxDelta;
     }
 
     public static class Random
@@ -40,10 +33,9 @@ namespace UnityEngine
 
         public static float value => (float)_rng.NextDouble();
 
-        // Integer range excludes max (min when they are equal).
+        // Integer range excludes max (min when max is not above it).
         public static int Range(int minInclusive, int maxExclusive) =>
-            maxExclusive > minInclusive ? _rng.Next(minInclusive, maxExclusive)
-            : maxExclusive < minInclusive ? _rng.Next(maxExclusive + 1, minInclusive + 1) : minInclusive;
+            maxExclusive > minInclusive ? _rng.Next(minInclusive, maxExclusive) : minInclusive;
 
         public static float Range(float minInclusive, float maxInclusive) => minInclusive + (maxInclusive - minInclusive) * value;
 

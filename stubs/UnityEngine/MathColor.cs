@@ -24,7 +24,6 @@ namespace UnityEngine
 
         public static Color white => new Color(1f, 1f, 1f);
         public static Color red => new Color(1f, 0f, 0f);
-        public static Color clear => new Color(0f, 0f, 0f, 0f);
 
         public static bool operator ==(Color x, Color y) =>
             MathF.Abs(x.r - y.r) < 1e-5f && MathF.Abs(x.g - y.g) < 1e-5f && MathF.Abs(x.b - y.b) < 1e-5f && MathF.Abs(x.a - y.a) < 1e-5f;

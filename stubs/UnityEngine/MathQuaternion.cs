@@ -136,15 +136,6 @@ namespace UnityEngine
             return angle == 0f ? to : SlerpUnclamped(from, to, MathF.Min(1f, maxDegreesDelta / angle));
         }
 
-
-        public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            float sign = Dot(a, b) < 0f ? -1f : 1f;
-            return Normalize(new Quaternion(a.x + (sign * b.x - a.x) * t, a.y + (sign * b.y - a.y) * t,
-                a.z + (sign * b.z - a.z) * t, a.w + (sign * b.w - a.w) * t));
-        }
-
         static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
         {
             float dot = Dot(a, b);

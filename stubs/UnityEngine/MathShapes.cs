@@ -18,16 +18,6 @@ namespace UnityEngine
             this.width = width;
             this.height = height;
         }
-
-        public float xMin => x;
-        public float yMin => y;
-        public float xMax => x + width;
-        public float yMax => y + height;
-        public Vector2 center => new Vector2(x + width / 2f, y + height / 2f);
-        public Vector2 size => new Vector2(width, height);
-
-        // Min edges inside, max edges outside.
-        public bool Contains(Vector2 point) => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
     }
 
     [Serializable]
@@ -41,29 +31,6 @@ namespace UnityEngine
             this.center = center;
             this.size = size;
         }
-
-        public Vector3 extents => size * 0.5f;
-        public Vector3 min => center - extents;
-        public Vector3 max => center + extents;
-
-        public bool Contains(Vector3 point)
-        {
-            Vector3 lo = min, hi = max;
-            return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
-        }
-
-        public void Encapsulate(Vector3 point) => SetMinMax(Min(min, point), Max(max, point));
-
-        public void Encapsulate(Bounds other) => SetMinMax(Min(min, other.min), Max(max, other.max));
-
-        void SetMinMax(Vector3 lo, Vector3 hi)
-        {
-            size = hi - lo;
-            center = lo + size * 0.5f;
-        }
-
-        static Vector3 Min(Vector3 a, Vector3 b) => new Vector3(MathF.Min(a.x, b.x), MathF.Min(a.y, b.y), MathF.Min(a.z, b.z));
-        static Vector3 Max(Vector3 a, Vector3 b) => new Vector3(MathF.Max(a.x, b.x), MathF.Max(a.y, b.y), MathF.Max(a.z, b.z));
     }
 
     public struct Ray
@@ -82,6 +49,5 @@ namespace UnityEngine
             get => _direction;
             set => _direction = value.normalized;
         }
-
     }
 }

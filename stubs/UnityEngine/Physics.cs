@@ -6,18 +6,7 @@ namespace UnityEngine
 {
     public abstract class Collider : Component
     {
-        [field: SerializeField] public bool enabled { get; set; } = true;
-
-        public Bounds bounds
-        {
-            get
-            {
-                WorldBox(out var min, out var max);
-                return new Bounds((min + max) * 0.5f, max - min);
-            }
-        }
-
-        internal bool IsLive => this != null && enabled && gameObject.activeInHierarchy;
+        internal bool IsLive => this != null && gameObject.activeInHierarchy;
 
         // The object that takes this collider's messages: its Rigidbody's object (on it or an
         // ancestor), else its own object.
@@ -90,8 +79,6 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         [field: SerializeField] public float sleepThreshold { get; set; } = 0.005f;
-        [field: SerializeField] public bool isKinematic { get; set; }
-        [field: SerializeField] public bool useGravity { get; set; } = true;
     }
 
     public class Collision
@@ -118,7 +105,7 @@ namespace UnityEngine
 
     public static class Physics
     {
-        // Nearest hit among active enabled colliders whose object's layer is in the mask.
+        // Nearest hit among active colliders whose object's layer is in the mask.
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             hitInfo = default;
@@ -185,8 +172,8 @@ namespace UnityEngine
             foreach (var (a, b) in fresh)
             {
                 GameObject bodyA = a.Body, bodyB = b.Body;
-                PointerEvents.SendToObject(bodyA, "OnCollisionEnter", new Collision(bodyB, b));
-                PointerEvents.SendToObject(bodyB, "OnCollisionEnter", new Collision(bodyA, a));
+                EngineHost.SendMessageTo(bodyA.transform, "OnCollisionEnter", new Collision(bodyB, b));
+                EngineHost.SendMessageTo(bodyB.transform, "OnCollisionEnter", new Collision(bodyA, a));
             }
         }
 

@@ -25,13 +25,6 @@ namespace UnityEngine
             _pressTarget = _clickTarget = null;
         }
 
-        // Sends an engine message to every MonoBehaviour on the object.
-        internal static void SendToObject(GameObject target, string method, object arg = null)
-        {
-            if (target != null)
-                EngineHost.SendMessageTo(target.transform, method, arg);
-        }
-
         // 3D: the collider under the pointer, through Camera.main filtered by its eventMask.
         private static void Update3D()
         {
@@ -44,21 +37,21 @@ namespace UnityEngine
             if (hit != _hovered3D)
             {
                 if (_hovered3D != null)
-                    SendToObject(_hovered3D.gameObject, "OnMouseExit");
+                    EngineHost.SendMessageTo(_hovered3D, "OnMouseExit");
                 _hovered3D = hit;
                 if (hit != null)
-                    SendToObject(hit.gameObject, "OnMouseEnter");
+                    EngineHost.SendMessageTo(hit, "OnMouseEnter");
             }
             if (Input.GetMouseButtonDown(0))
             {
                 _pressed3D = hit;
                 if (hit != null)
-                    SendToObject(hit.gameObject, "OnMouseDown");
+                    EngineHost.SendMessageTo(hit, "OnMouseDown");
             }
             if (Input.GetMouseButtonUp(0))
             {
                 if (_pressed3D != null)
-                    SendToObject(_pressed3D.gameObject, "OnMouseUp");
+                    EngineHost.SendMessageTo(_pressed3D, "OnMouseUp");
                 _pressed3D = null;
             }
         }
@@ -72,7 +65,7 @@ namespace UnityEngine
             var chain = new List<GameObject>();
             for (Transform t = hit != null ? hit.transform : null; t != null; t = t.parent)
                 chain.Add(t.gameObject);
-            var data = new PointerEventData { position = Input.mousePosition, button = PointerEventData.InputButton.Left };
+            var data = new PointerEventData();
 
             var oldChain = _hoverChain;
             _hoverChain = chain;
@@ -120,16 +113,8 @@ namespace UnityEngine
         {
             foreach (var c in target.GetComponents<Component>())
             {
-                if (!(c is T handler) || !Receives(c))
-                    continue;
-                try
-                {
-                    call(handler);
-                }
-                catch (Exception e)
-                {
-                    EngineHost.LogException(e);
-                }
+                if (c is T handler && Receives(c))
+                    EngineHost.Guard(() => call(handler));
             }
         }
 
@@ -141,7 +126,7 @@ namespace UnityEngine
             foreach (var graphic in Object.FindObjectsOfType<Graphic>())
             {
                 if (!graphic.enabled || !graphic.raycastTarget || !graphic.gameObject.activeInHierarchy ||
-                    !(graphic.transform is RectTransform rt) || !Contains(rt, pointer) || !CanvasGroup.Allows(rt, true))
+                    !(graphic.transform is RectTransform rt) || !Contains(rt, pointer) || !CanvasGroup.Allows(rt))
                     continue;
                 var canvas = rt.GetComponentInParent<Canvas>();
                 int order = canvas != null ? canvas.sortingOrder : 0;

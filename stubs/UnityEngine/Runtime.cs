@@ -18,18 +18,13 @@ namespace UnityEngine
         // Set by the host: where PlayerPrefs keeps its file (null: kept in memory only).
         public static string persistentDataPath { get; set; }
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isPlaying => true;
     }
 
     public static class Debug
     {
-        public static void Log(object message) => EngineHost.Print("[log] " + message);
-
         public static void LogWarning(object message) => EngineHost.Print("[warning] " + message);
 
         public static void LogError(object message) => EngineHost.Print("[error] " + message);
-
-        public static void LogException(Exception exception) => EngineHost.LogException(exception);
 
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f)
         {
@@ -85,7 +80,7 @@ namespace UnityEngine
             Save();
         }
 
-        public static void Save()
+        static void Save()
         {
             Data data = Current;
             if (_loadedFrom != null)
@@ -98,7 +93,7 @@ namespace UnityEngine
 
     public static class Resources
     {
-        // The assets the host registered under the path (or below it), in registration order.
+        // The assets the host registered under exactly this path, in registration order.
         public static T[] LoadAll<T>(string path) where T : Object => EngineHost.LoadResources<T>(path);
     }
 

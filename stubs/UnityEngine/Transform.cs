@@ -33,8 +33,6 @@ namespace UnityEngine
         public Vector3 lossyScale => _parent is null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale);
 
         public Vector3 forward => rotation * Vector3.forward;
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
 
         public Vector3 TransformPoint(Vector3 point)
         {
@@ -59,8 +57,6 @@ namespace UnityEngine
         }
 
         public Transform root => _parent is null ? this : _parent.root;
-
-        public void SetParent(Transform parent) => SetParent(parent, true);
 
         public void SetParent(Transform parent, bool worldPositionStays)
         {
@@ -140,7 +136,6 @@ namespace UnityEngine
     public sealed class RectTransform : Transform
     {
         Vector2 _sizeDelta = new Vector2(100f, 100f);
-        Vector2 _pivot = new Vector2(0.5f, 0.5f);
 
         public Vector2 anchoredPosition
         {
@@ -150,7 +145,7 @@ namespace UnityEngine
 
         public Vector2 sizeDelta { get => _sizeDelta; set => _sizeDelta = value; }
 
-        public Rect rect => new Rect(-_sizeDelta.x * _pivot.x, -_sizeDelta.y * _pivot.y, _sizeDelta.x, _sizeDelta.y);
+        public Rect rect => new Rect(-_sizeDelta.x * 0.5f, -_sizeDelta.y * 0.5f, _sizeDelta.x, _sizeDelta.y);
 
         internal override void CopyFrom(Transform source)
         {
@@ -158,7 +153,6 @@ namespace UnityEngine
             if (source is RectTransform r)
             {
                 _sizeDelta = r._sizeDelta;
-                _pivot = r._pivot;
             }
         }
     }
