@@ -165,12 +165,10 @@ namespace Example
                     return c is PlayerCharacter ? 'P' : c is EnemyCharacter ? 'E' : 'w';
             }
             Color32 color = tile.MeshRendererComponent.materials[0].color;
-            if (Same(color, Colors.TILE_CHOOSE)) return 'o';
-            if (Same(color, Colors.TILE_HIGHLIGHT)) return '+';
-            if (Same(color, Colors.TILE_ATTACK)) return 'x';
+            if (color == Colors.TILE_CHOOSE) return 'o';
+            if (color == Colors.TILE_HIGHLIGHT) return '+';
+            if (color == Colors.TILE_ATTACK) return 'x';
             return '.';
         }
-
-        private static bool Same(Color32 a, Color32 b) => a.r == b.r && a.g == b.g && a.b == b.b;
     }
 }

@@ -15,8 +15,6 @@ namespace Tests
 {
     public class InputTests
     {
-        private static bool Same(Color32 a, Color32 b) => a.r == b.r && a.g == b.g && a.b == b.b;
-
         /// <summary>Tile choice (J8): a tile set for action lights up, takes the choose colour under the
         /// pointer, goes back on exit, and reports itself when released on.</summary>
         [Fact]
@@ -35,13 +33,13 @@ namespace Tests
             MapTile chosen = null;
             Scene.Run(0.05f);
             Scene.Call(() => tile.SetForAction(t => chosen = t));
-            Color Shown() => tile.MeshRendererComponent.materials[0].color;
+            Color32 Shown() => tile.MeshRendererComponent.materials[0].color;
 
-            Assert.True(Same(Shown(), Colors.TILE_HIGHLIGHT));
+            Assert.Equal(Colors.TILE_HIGHLIGHT, Shown());
             Scene.Do("hover Tile 1,1");
-            Assert.True(Same(Shown(), Colors.TILE_CHOOSE));
+            Assert.Equal(Colors.TILE_CHOOSE, Shown());
             Scene.Do("hover Tile 3,3");
-            Assert.True(Same(Shown(), Colors.TILE_HIGHLIGHT));
+            Assert.Equal(Colors.TILE_HIGHLIGHT, Shown());
             Assert.Null(chosen);
             Scene.Do("press Tile 1,1");
             Scene.Do("release");
