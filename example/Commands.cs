@@ -105,7 +105,7 @@ namespace Example
             return Camera.main.WorldToScreenPoint(target.transform.position);
         }
 
-        /// <summary>What a screen would show: the board, health, the hand and the active texts.</summary>
+        /// <summary>What a screen would show: the board, health and health bars, whose turn it is, the hand and the active texts.</summary>
         public static string Show()
         {
             var text = new StringBuilder();
