@@ -137,13 +137,13 @@ namespace Example
             foreach (CardPlayerUI card in UnityEngine.Object.FindObjectsOfType<CardPlayerUI>())
             {
                 var visual = card.GetComponentInChildren<CardVisualUI>();
-                bool dark = ((RectTransform)visual.Get("_darkOverlay")).gameObject.activeSelf;
+                bool dark = Dark(visual);
                 bool hidden = visual.RectTransformComponent.anchoredPosition.y < -225 || ((CanvasGroup)card.Get("_canvasGroupComponent")).alpha == 0;
                 text.AppendLine($"{card.name}: " + (visual.Card == null ? "-" : $"{visual.Card.Name} ({(hidden ? "hidden" : dark ? "dark" : "active")})"));
             }
             foreach (CardMenuUI card in UnityEngine.Object.FindObjectsOfType<CardMenuUI>().OrderBy(c => c.transform.GetSiblingIndex()))
             {
-                bool dark = ((RectTransform)card.GetComponentInChildren<CardVisualUI>().Get("_darkOverlay")).gameObject.activeSelf;
+                bool dark = Dark(card.GetComponentInChildren<CardVisualUI>());
                 text.AppendLine($"card {card.Name}: {(card.IsUnlocked ? "owned" : "locked")}{(dark ? ", dark" : "")}"
                     + (((GameObject)card.Get("_buyButton")).activeSelf ? ", Buy" : ""));
             }
@@ -155,6 +155,8 @@ namespace Example
             }
             return text.ToString();
         }
+
+        private static bool Dark(CardVisualUI visual) => ((RectTransform)visual.Get("_darkOverlay")).gameObject.activeSelf;
 
         private static char Cell(MapTile tile, CharacterBase[] characters)
         {

@@ -40,27 +40,13 @@ namespace UnityEngine.Events
                     continue;
                 }
                 object[] callArgs = argument != null ? new object[] { argument } : args;
-                MethodInfo m = FindMethod(target.GetType(), method, callArgs.Length) ?? FindMethod(target.GetType(), method, 0);
+                MethodInfo m = EngineHost.FindMessage(target.GetType(), method, callArgs.Length == 1);
                 if (m == null)
                 {
                     throw new MissingMethodException(target.GetType().Name, method);
                 }
                 m.Invoke(target, BindingFlags.DoNotWrapExceptions, null, m.GetParameters().Length == 0 ? null : callArgs, null);
             }
-        }
-
-        static MethodInfo FindMethod(Type type, string name, int parameters)
-        {
-            for (Type t = type; t != null; t = t.BaseType)
-            {
-                MethodInfo m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                    .FirstOrDefault(x => x.Name == name && x.GetParameters().Length == parameters);
-                if (m != null)
-                {
-                    return m;
-                }
-            }
-            return null;
         }
     }
 

@@ -218,7 +218,7 @@ namespace UnityEngine
         }
 
         // Found by name at any access level, walking up the class chain; cached per type.
-        static MethodInfo FindMessage(Type type, string name, bool withArg)
+        internal static MethodInfo FindMessage(Type type, string name, bool withArg)
         {
             if (!Messages.TryGetValue((type, name, withArg), out MethodInfo found))
             {
