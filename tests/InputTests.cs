@@ -82,13 +82,16 @@ namespace Tests
             {
                 Build.Audio(Build.Go("AudioManager"), Assets.Sounds);
                 player = Object.Instantiate(Assets.Player);
-                player.Initialize(new Vector2Int(2, 5));
+                player.Initialize(new Vector2Int(1, 4));
                 enemy = Object.Instantiate(Assets.Enemies[0]);
-                enemy.Initialize(new Vector2Int(2, 2));
+                enemy.Initialize(new Vector2Int(4, 4));
             });
             var style = (ProjectileAttackStyle)Assets.PlayerCards.First(c => c.Name == "Ice Shot").Get("_attackStyle");
             var prefab = (AttackProjectile)style.Get("_projectilePrefab");
             Scene.Run(0.05f);
+            // Fired Right: the caster turns to yaw 270 first, as the attack does.
+            Scene.Call(() => _ = player.RotateToAnimAsync(BlueprintDirection.Right));
+            Scene.Until(() => player.transform.rotation == Quaternion.Euler(0, 270, 0), 3, "caster turned");
 
             Scene.Call(() => Object.Instantiate(prefab, player.transform.position, player.transform.rotation)
                 .Initialize(player, new CharacterBase[] { enemy }));

@@ -12,7 +12,7 @@ namespace Grad.InGame.Attacks
         {
             base.Update();
             // Spins about its forward axis while it flies.
-            transform.rotation *= Quaternion.Euler(transform.forward * _rotationSpeed * Time.deltaTime);
+            transform.rotation *= Quaternion.Euler(Vector3.forward * _rotationSpeed * Time.deltaTime);
         }
     }
 }
