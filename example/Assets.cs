@@ -1,4 +1,5 @@
 // The project's assets and prefabs, made in code in their plainest form: blank art, silent clips.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Grad.InGame;
@@ -85,59 +86,38 @@ namespace Example
             return card;
         }
 
-        // Blueprints, drawn as the blueprint editor would.
-        private static Blueprint Blueprint(BlueprintType type)
+        /// <summary>A blueprint drawn as the blueprint editor would: cells ticked, then OnGuiChanged.</summary>
+        public static Blueprint Draw(BlueprintType type, IEnumerable<Vector2Int> cells, params Vector2Int[] pattern)
         {
-            var blueprint = ScriptableObject.CreateInstance<Blueprint>();
-            blueprint.Set("_blueprintType", type);
+            var blueprint = ScriptableObject.CreateInstance<Blueprint>().Set("_blueprintType", type);
             blueprint.BlueprintVisualSprite = Blank;
+            foreach (Vector2Int c in cells)
+                blueprint.EditorPositionsMap[c.x, c.y] = true;
+            foreach (Vector2Int c in pattern)
+                blueprint.EditorPatternMap[c.x, c.y] = true;
+            blueprint.OnGuiChanged();
             return blueprint;
         }
+
+        /// <summary>The cells of the editor's grid whose offset (x, y) from its centre passes `ticked`.</summary>
+        private static IEnumerable<Vector2Int> Cells(Func<int, int, bool> ticked) =>
+            from x in Enumerable.Range(0, Blueprint.AREA_MAP_SIZE)
+            from y in Enumerable.Range(0, Blueprint.AREA_MAP_SIZE)
+            where ticked(x - Blueprint.AREA_MAP_SIZE / 2, y - Blueprint.AREA_MAP_SIZE / 2)
+            select new Vector2Int(x, y);
 
         /// <summary>Direction: a line of n tiles to the right (rotated for the other directions).</summary>
-        public static Blueprint Line(int n)
-        {
-            var blueprint = Blueprint(BlueprintType.Direction);
-            for (int x = 1; x <= n; x++)
-                blueprint.EditorPositionsMap[x + 4, 4] = true;
-            blueprint.OnGuiChanged();
-            return blueprint;
-        }
+        public static Blueprint Line(int n) => Draw(BlueprintType.Direction, Cells((x, y) => y == 0 && x >= 1 && x <= n));
 
         /// <summary>Area: the eight tiles around the centre.</summary>
-        public static Blueprint Ring()
-        {
-            var blueprint = Blueprint(BlueprintType.Area);
-            for (int x = 3; x <= 5; x++)
-                for (int y = 3; y <= 5; y++)
-                    blueprint.EditorPositionsMap[x, y] = !(x == 4 && y == 4);
-            blueprint.OnGuiChanged();
-            return blueprint;
-        }
+        public static Blueprint Ring() => Draw(BlueprintType.Area, Cells((x, y) => Mathf.Max(Mathf.Abs(x), Mathf.Abs(y)) == 1));
 
         /// <summary>Area: every tile within two steps.</summary>
-        public static Blueprint Diamond()
-        {
-            var blueprint = Blueprint(BlueprintType.Area);
-            for (int x = 0; x < 9; x++)
-                for (int y = 0; y < 9; y++)
-                    blueprint.EditorPositionsMap[x, y] = Mathf.Abs(x - 4) + Mathf.Abs(y - 4) is > 0 and <= 2;
-            blueprint.OnGuiChanged();
-            return blueprint;
-        }
+        public static Blueprint Diamond() => Draw(BlueprintType.Area, Cells((x, y) => Mathf.Abs(x) + Mathf.Abs(y) is > 0 and <= 2));
 
         /// <summary>Pattern: a plus of five tiles, aimed anywhere within three steps.</summary>
-        public static Blueprint Pattern()
-        {
-            var blueprint = Blueprint(BlueprintType.Pattern);
-            for (int x = 0; x < 9; x++)
-                for (int y = 0; y < 9; y++)
-                    blueprint.EditorPositionsMap[x, y] = Mathf.Abs(x - 4) + Mathf.Abs(y - 4) is > 0 and <= 3;
-            foreach (var (x, y) in new[] { (1, 1), (0, 1), (2, 1), (1, 0), (1, 2) })
-                blueprint.EditorPatternMap[x, y] = true;
-            blueprint.OnGuiChanged();
-            return blueprint;
-        }
+        public static Blueprint Pattern() => Draw(BlueprintType.Pattern, Cells((x, y) => Mathf.Abs(x) + Mathf.Abs(y) is > 0 and <= 3),
+            new Vector2Int(1, 1), new Vector2Int(0, 1), new Vector2Int(2, 1), new Vector2Int(1, 0), new Vector2Int(1, 2));
 
         // Attack styles.
         public static AreaAttackStyle Area(string sound) => Style<AreaAttackStyle>(sound)

@@ -29,18 +29,6 @@ namespace Tests
 
         private static Vector2Int V(int x, int y) => new Vector2Int(x, y);
 
-        /// <summary>A blueprint drawn as the blueprint editor would: cells ticked, then OnGuiChanged.</summary>
-        private static Blueprint Draw(BlueprintType type, Vector2Int[] cells, params Vector2Int[] pattern)
-        {
-            var blueprint = ScriptableObject.CreateInstance<Blueprint>().Set("_blueprintType", type);
-            foreach (Vector2Int c in cells)
-                blueprint.EditorPositionsMap[c.x, c.y] = true;
-            foreach (Vector2Int c in pattern)
-                blueprint.EditorPatternMap[c.x, c.y] = true;
-            blueprint.OnGuiChanged();
-            return blueprint;
-        }
-
         /// <summary>Pathfinding: the path leaves out the start, steps tile by tile around occupied tiles
         /// to the target, and a walled-off target gives null.</summary>
         [Fact]
@@ -81,7 +69,7 @@ namespace Tests
         [Fact]
         public void BlueprintEditingAndRotationGroups()
         {
-            Blueprint direction = Draw(BlueprintType.Direction, new[] { V(5, 4), V(6, 3), V(0, 0) });
+            Blueprint direction = Assets.Draw(BlueprintType.Direction, new[] { V(5, 4), V(6, 3), V(0, 0) });
             Assert.Equal(new[] { V(2, 1), V(1, 0) }, direction.Positions);
             Vector2Int[][] groups = direction.GetDirectionMapPositionGroups();
             Assert.Equal(new[] { V(2, 1), V(1, 0) }, groups[(int)BlueprintDirection.Right]);
@@ -89,10 +77,10 @@ namespace Tests
             Assert.Equal(new[] { V(-2, -1), V(-1, 0) }, groups[(int)BlueprintDirection.Left]);
             Assert.Equal(new[] { V(1, -2), V(0, -1) }, groups[(int)BlueprintDirection.Down]);
 
-            Blueprint area = Draw(BlueprintType.Area, new[] { V(0, 8), V(4, 3), V(6, 4) });
+            Blueprint area = Assets.Draw(BlueprintType.Area, new[] { V(0, 8), V(4, 3), V(6, 4) });
             Assert.Equal(new[] { V(-4, -4), V(0, 1), V(2, 0) }, area.Positions);
 
-            Blueprint pattern = Draw(BlueprintType.Pattern, new[] { V(4, 1) }, V(1, 0), V(2, 1));
+            Blueprint pattern = Assets.Draw(BlueprintType.Pattern, new[] { V(4, 1) }, V(1, 0), V(2, 1));
             Assert.Equal(new[] { V(0, 3) }, pattern.Positions);
             Assert.Equal(new[] { V(0, 1), V(1, 0) }, pattern.Pattern);
         }
@@ -114,7 +102,7 @@ namespace Tests
             Assert.False(line.CanAttackAI(V(0, 0), out direction));
             Assert.Null(direction);
 
-            var poke = Assets.Card<AttackCard>("Poke", Draw(BlueprintType.Area, new[] { V(5, 4) }), null);
+            var poke = Assets.Card<AttackCard>("Poke", Assets.Draw(BlueprintType.Area, new[] { V(5, 4) }), null);
             Assert.True(poke.CanAttackAI(V(1, 2), out direction));
             Assert.Null(direction);
             Assert.False(poke.CanAttackAI(V(3, 2), out direction));
