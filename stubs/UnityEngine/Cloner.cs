@@ -27,28 +27,17 @@ namespace UnityEngine
             }
 
             var pairs = new List<(Component from, Component to)>();
-            GameObject root = CreateTree(source, null, map, pairs);
+            GameObject root = CreateTree(source, parent, map, pairs);
             root.name = source.name + "(Clone)";
             foreach (var (from, to) in pairs)
             {
                 CopyFields(from, to, map, 0);
             }
 
-            Transform t = root.transform;
-            if (parent is not null)
+            if (parent is null)
             {
-                t._parent = parent;
-                parent._children.Add(t);
-            }
-            else if (posed)
-            {
-                t._localPosition = position;
-                t._localRotation = rotation;
-            }
-            else
-            {
-                t._localPosition = source.transform.position;
-                t._localRotation = source.transform.rotation;
+                root.transform._localPosition = posed ? position : source.transform.position;
+                root.transform._localRotation = posed ? rotation : source.transform.rotation;
             }
             EngineHost.Instantiated(root);
             return map[original];
