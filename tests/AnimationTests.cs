@@ -77,6 +77,13 @@ namespace Tests
             Scene.Run(0.3f);
             Near(end.StandPoint, _player.transform.position);
             Assert.True(Quaternion.Angle(Quaternion.Euler(0, 270, 0), _player.transform.rotation) < 0.5f);
+
+            // Left then down: 90 and 0, the angles RotateAsync gives for Left and Down.
+            Task back = Begin(() => Assets.WalkStyle.MoveAsync(_player, new[] { up, start }));
+            Scene.Until(() => _player.CurrentMapTile == up, 2, "step left");
+            Assert.Equal(90f, _player.RotationAngle);
+            Complete(back, 3, "walk back");
+            Assert.Equal(0f, _player.RotationAngle);
         }
 
         // J16: each character plays its own take-damage and die feedbacks on its model, and both complete.

@@ -79,6 +79,10 @@ namespace Tests
 
             Blueprint area = Assets.Draw(BlueprintType.Area, new[] { V(0, 8), V(4, 3), V(6, 4) });
             Assert.Equal(new[] { V(-4, -4), V(0, 1), V(2, 0) }, area.Positions);
+            // A copy, as the engine loads or clones the asset, keeps its grid's size.
+            Blueprint copy = Object.Instantiate(area);
+            copy.OnGuiChanged();
+            Assert.Equal(area.Positions, copy.Positions);
 
             Blueprint pattern = Assets.Draw(BlueprintType.Pattern, new[] { V(4, 1) }, V(1, 0), V(2, 1));
             Assert.Equal(new[] { V(0, 3) }, pattern.Positions);

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Example;
 using Grad.InGame;
+using Grad.InGame.Attacks;
 using Grad.InGame.Elements;
 using Grad.InGame.Other;
 using Grad.InGame.UI;
@@ -52,6 +53,16 @@ namespace Tests
             Assert.Equal(player.MaxHealth, player.CurrentHealth);
             Assert.Equal(bystander.MaxHealth, bystander.CurrentHealth);
             Assert.True(Scene.Printed("[sound] EnemyTakeDamage"));
+
+            // A skull whose target is gone before it arrives still ends its attack.
+            var skull = styles.Single(style => style is TileAttackStyle && style.Get("_tileAttackPrefab") is TileAttackSkull);
+            Task lost = null;
+            Scene.Call(() =>
+            {
+                lost = skull.Attack(player, new[] { bystander.CurrentMapTile });
+                Object.Destroy(bystander.gameObject);
+            });
+            Scene.Until(() => lost.IsCompleted, 6, "skull attack without its target");
         }
 
         // J15: in the enemy turn an enemy in range attacks, one out of range walks at most its move range,
@@ -146,7 +157,12 @@ namespace Tests
             Scene.Until(() => point.sprite.name == "Health empty", 1, "empty health point");
             Assert.Equal("Health full", GameObject.Find("Health point 2").GetComponent<Image>().sprite.name);
             Scene.Call(() => player.TakeDamageAsync());
-            Scene.Call(() => player.TakeDamageAsync());
+            // A hit after the fatal one in the same frame changes nothing: the coins are saved once.
+            Scene.Call(() =>
+            {
+                player.TakeDamageAsync();
+                player.TakeDamageAsync();
+            });
             Scene.Until(() => Object.FindObjectOfType<MenuManager>() != null, 2, "menu");
             Assert.Equal(coins, PlayerPrefs.GetInt("CoinsAmount"));
         }

@@ -21,6 +21,9 @@ namespace Tests
             Scene.Load(1);
             Scene.Until(() => Object.FindObjectOfType<PlayerCharacter>() != null, 2, "the player");
             Assert.Empty(Object.FindObjectsOfType<EnemyCharacter>());
+            // Until the hand is dealt, its cards wait below the screen.
+            Assert.All(Object.FindObjectsOfType<CardPlayerUI>(),
+                card => Assert.Equal(-450, card.GetComponentInChildren<CardVisualUI>().RectTransformComponent.anchoredPosition.y));
             Scene.Until(() => Screen().Contains("turn: PlayerTurn"), 6, "the player's turn");
             string screen = Screen();
             EnemyCharacter[] enemies = Object.FindObjectsOfType<EnemyCharacter>();
@@ -76,6 +79,13 @@ namespace Tests
             RectTransform visual = Commands.Find("Card 1").GetComponent<CardPlayerUI>().GetComponentInChildren<CardVisualUI>().RectTransformComponent;
             Scene.Do("drag Card 1 0 -50");
             Assert.True(Scene.Printed("[sound] Card_return"));
+            // Pressed again while it goes back, it follows the pointer, held 250 above it, scaled 1.35.
+            Scene.Do("press Card 1");
+            InputFeed.MoveMouse(Input.mousePosition + Vector3.down * 50);
+            Scene.Run(0.15f);
+            Assert.True(Vector3.Distance(Input.mousePosition + Vector3.up * 250, visual.position) < 2, "the card off the pointer");
+            Assert.Equal(1.35f, visual.localScale.x, 2);
+            Scene.Do("release");
             Scene.Until(() => visual.anchoredPosition.magnitude < 1 && visual.localScale.x < 1.01f, 2, "the card back in place");
             Assert.False(Scene.Printed("[sound] Card_play"));
             Assert.Contains("Card 1: Dash (active)", Screen());

@@ -61,6 +61,9 @@ namespace Tests
             BlueprintDirection? direction = null;
             Scene.Call(async () =>
                 (tiles, direction) = await MapManager.Instance.GetTileDirectionInputAsync(Assets.Line(2), new Vector2Int(2, 2)));
+            // The first direction hovered lights its tiles, Up as well.
+            Scene.Do("hover Up");
+            Assert.Equal(Colors.TILE_ATTACK, (Color32)MapManager.Instance.GetMapTile(new Vector2Int(2, 4)).MeshRendererComponent.materials[0].color);
 
             Scene.Do("click Right");
             Scene.Do("click Up");

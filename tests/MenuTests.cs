@@ -64,6 +64,7 @@ namespace Tests
         {
             Open();
             Scene.Do("click Cards");
+            Assert.False(Scene.Printed("[error]"));
             Assert.Equal(AllCards, Shown("card "));
             Assert.Empty(Shown("Canvas/Main panel/Title"));
 

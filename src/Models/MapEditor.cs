@@ -13,9 +13,9 @@ namespace Grad.Models
         private bool[] _map;
 
         /// <summary>
-        /// Not serialized, so after deserialization this is zero and the indexer reads only the
-        /// first row's cells.
+        /// Serialized with the map, so a loaded or copied editor keeps its size.
         /// </summary>
+        [SerializeField]
         private int _mapSize;
 
         [SerializeField]

@@ -21,7 +21,8 @@ namespace Grad.Util
 		private MapTile[][] _directionGroups;
 		private bool _isClicked = false;
 		private List<MapTile> _previouslyHighlightedTiles = new();
-		private BlueprintDirection _currentDirection = BlueprintDirection.Up;
+		// -1 is no direction: whichever direction is hovered first is highlighted.
+		private BlueprintDirection _currentDirection = (BlueprintDirection)(-1);
 		private bool _isChooseCardFrame = false;
 
 		public BlueprintDirection CurrentDirection => _currentDirection;
@@ -135,7 +136,7 @@ namespace Grad.Util
 			else
 			{
 				_isClicked = false;
-				_currentDirection = BlueprintDirection.Up;
+				_currentDirection = (BlueprintDirection)(-1);
 			}
 		}
 	}

@@ -72,6 +72,14 @@ namespace Grad.InGame.Attacks
             //Rotate after the delay
             if (_followDelayTime < Time.time)
             {
+                // A target destroyed before the skull reaches it ends the attack here.
+                if (!_characterToAttack)
+                {
+                    Release();
+                    Destroy(gameObject);
+                    return;
+                }
+
                 // Turning speed ramps up toward the current cap, and the cap itself keeps rising,
                 // so the skull always catches its target in the end.
                 _currentRotationSpeed = Mathf.Min(_currentRotationSpeed + _rotationSpeedStartGain * Time.deltaTime, _rotationSpeed);
@@ -97,8 +105,7 @@ namespace Grad.InGame.Attacks
             if (collision.gameObject.TryGetComponent(out CharacterBase character) && _characterToAttack == character)
             {
                 character.TakeDamageAsync();
-                // The attack only ends when the skull hits, so a skull that never reaches its
-                // target never releases its caller.
+                // The attack ends when the skull hits, or when its target is gone (see Update).
                 Release();
                 Destroy(gameObject);
             }

@@ -43,8 +43,13 @@ namespace Grad.InGame.Elements
 
         public async Task TakeDamageAsync()
         {
-            // Each hit costs one point; at zero or below the character dies and no hurt animation
-            // plays.
+            // A character already dead ignores further hits, so it dies only once.
+            if (CurrentHealth <= 0)
+            {
+                return;
+            }
+
+            // Each hit costs one point; at zero the character dies and no hurt animation plays.
             if (--CurrentHealth <= 0)
             {
                 await DieAsync();

@@ -57,11 +57,14 @@ namespace Grad.InGame.Menu
 
         /// <summary>
         /// Sorting runs each time the panel is shown, so cards bought since the last visit move
-        /// into place.
+        /// into place; the first time, Start has not built the cards yet and builds them in order.
         /// </summary>
         private void OnEnable()
         {
-            SortCards();
+            if (_cardsMenuUIs != null)
+            {
+                SortCards();
+            }
         }
 
         public void ShowOnlyUnownedToggle_OnValueChanged()

@@ -60,7 +60,7 @@ namespace Grad.InGame.UI
 			// and made visible.
 			LeanTween.delayedCall(0.1f, (() =>
 			{
-				transform.position = _hidePosition;
+				_cardVisualUI.RectTransformComponent.anchoredPosition = _hidePosition;
 				_canvasGroupComponent.alpha = 1f;
 			}));
 			
@@ -79,10 +79,10 @@ namespace Grad.InGame.UI
 			// A lerp factor of 30 per second makes the card close most of the gap each frame; at
 			// 60 fps that is half the gap.
 			_cardVisualUI.RectTransformComponent.position =
-				Vector3.Lerp(transform.position, mousePosition, 30f * Time.deltaTime);
+				Vector3.Lerp(_cardVisualUI.RectTransformComponent.position, mousePosition, 30f * Time.deltaTime);
 
 			_cardVisualUI.RectTransformComponent.localScale =
-				Vector3.Lerp(transform.localScale, Vector3.one * 1.35f, 30f * Time.deltaTime);
+				Vector3.Lerp(_cardVisualUI.RectTransformComponent.localScale, Vector3.one * 1.35f, 30f * Time.deltaTime);
 		}
 
 		public void Show()
@@ -182,8 +182,9 @@ namespace Grad.InGame.UI
 			
 			ManagerBase<CardManager>.Instance.ShowDividingLine(true);
 
-			// Cancelling tweens here stops a running Show or return move from fighting the drag.
-			LeanTween.cancel(gameObject);
+			// Cancelling the visual's tweens here stops a running Show or return move from fighting
+			// the drag.
+			LeanTween.cancel(_cardVisualUI.gameObject);
 
 			_isFollowing = true;
 

@@ -135,13 +135,14 @@ namespace Grad.Models.ScriptableObjects
 
         private async Task RotateToAsync(CharacterBase character, MapTile targetTile)
         {
-            // Assumes steps of one tile; a delta of (1,0) gives 90, (-1,0) gives 270, (0,1) gives
-            // 180 and (0,-1) gives 0.
+            // Assumes steps of one tile; a delta of (1,0) gives 270, (-1,0) gives 90, (0,1) gives
+            // 180 and (0,-1) gives 0, the angles RotateAsync gives for Right, Left, Up and Down.
             var travelDelta = targetTile.MapPosition - character.CurrentMapTile.MapPosition;
 
             float newRotation = 90f;
             newRotation += 90 - travelDelta.x * 90;
             newRotation += travelDelta.y != 1 ? 180 : 0;
+            newRotation %= 360;
 
             if (newRotation == character.RotationAngle)
             {

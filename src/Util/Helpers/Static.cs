@@ -29,12 +29,12 @@ namespace Grad.Util.Helpers
             GetProperty(ref componentVariable, () => setterAction.Invoke());
 
         /// <summary>
-        /// GameObject.Find returns null when no active object has that name, and GetComponent is
-        /// then called on null.
+        /// GameObject.Find returns null when no active object has that name; the result is then
+        /// null and a warning is logged.
         /// </summary>
         public static T GetObjectByNameProperty<T>(ref T componentVariable, string gameObjectName)
             where T : Component => 
-            GetProperty(ref componentVariable, () => GameObject.Find(gameObjectName).GetComponent<T>(), $"{nameof(GetObjectByNameProperty)}() instance (singleton) of name " +
+            GetProperty(ref componentVariable, () => GameObject.Find(gameObjectName)?.GetComponent<T>(), $"{nameof(GetObjectByNameProperty)}() instance (singleton) of name " +
                 $"{gameObjectName} was not found.");
         public static GameObject GetObjectByNameProperty(ref GameObject componentVariable, string gameObjectName)
             => GetProperty(ref componentVariable, () => GameObject.Find(gameObjectName), $"{nameof(GetObjectByNameProperty)}() instance (singleton) of name " +
