@@ -21,8 +21,10 @@ namespace Grad.Util
 		private MapTile[][] _directionGroups;
 		private bool _isClicked = false;
 		private List<MapTile> _previouslyHighlightedTiles = new();
-		// -1 is no direction: whichever direction is hovered first is highlighted.
-		private BlueprintDirection _currentDirection = (BlueprintDirection)(-1);
+		// No direction yet: whichever direction is hovered first is highlighted.
+		private const BlueprintDirection NO_DIRECTION = (BlueprintDirection)(-1);
+
+		private BlueprintDirection _currentDirection = NO_DIRECTION;
 		private bool _isChooseCardFrame = false;
 
 		public BlueprintDirection CurrentDirection => _currentDirection;
@@ -136,7 +138,7 @@ namespace Grad.Util
 			else
 			{
 				_isClicked = false;
-				_currentDirection = (BlueprintDirection)(-1);
+				_currentDirection = NO_DIRECTION;
 			}
 		}
 	}
